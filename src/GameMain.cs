@@ -96,12 +96,10 @@ public class GameMain : MonoBehaviour
     // 刷新显示
     protected void RefreshDisplay() 
     {
+        RefreshBubblesAroundTotal(); // 刷新周边 8 格数值（在显示时刷新，便于自行修改时马上反馈）
         mapDisplay.RefreshDisplay(mapData);
         pressureDisplay.RefreshDisplay(pressureData, 
                                        curGameState == GameStateType.Won);
-        // Recomputed after the views are refreshed, so the displayed totals reflect the values
-        // from the previous refresh.
-        RefreshBubblesAroundTotal(); // 刷新周边 8 格数值（在显示时刷新，便于自行修改时马上反馈）
     }
 
     // 请求刷新显示
