@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 
-Console.OutputEncoding = System.Text.Encoding.UTF8;
 Console.WriteLine("Commands: click C R | right C R | double C R | quit (column C, row R)");
 Scene.Load();
 

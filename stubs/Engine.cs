@@ -43,8 +43,8 @@ namespace UnityEngine
             Time.time = (float)now;
             Time.deltaTime = deltaTime;
             Pointer();
-            var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
-            foreach (var c in live.Where(c => !c.started && c.gameObject.activeInHierarchy).ToList())
+            var live = Live();
+            foreach (var c in live.Where(c => !c.started && c.gameObject.activeInHierarchy))
             {
                 c.started = true;
                 Send(c, "Start");
@@ -58,6 +58,8 @@ namespace UnityEngine
             Array.Clear(down);
             Array.Clear(up);
         }
+
+        static List<Component> Live() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
 
         public static void MovePointer(Vector2 worldPoint) => pointer = worldPoint;
         public static void Press(int button) => down[button] = true;
@@ -199,7 +201,7 @@ namespace UnityEngine
                     }
                 }
             }
-            var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
+            var live = Live();
             foreach (var s in live.OfType<SpriteRenderer>().Where(s => s.sprite))
             {
                 int span = (int)Math.Round(s.transform.lossyScale.x * 4);
