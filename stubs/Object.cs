@@ -28,7 +28,7 @@ namespace UnityEngine
             var go = (GameObject)obj;
             foreach (var child in go.transform.children.ToList()) { Destroy(child.gameObject); }
             foreach (var c in go.components) { c.destroyed = true; }
-            go.transform.SetParent(null, false);
+            go.transform.parent?.children.Remove(go.transform);
             Engine.objects.Remove(go);
         }
 
