@@ -73,7 +73,7 @@ public class PrefabPool<T> : PrefabPoolBase where T : MonoBehaviour
     // 完成回收
     public override void Release(GameObject item)
     {
-        if (item is T typed)
+        if (item.GetComponent<T>() is T typed)
         {
             this.Release(typed);
         }
