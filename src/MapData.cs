@@ -22,7 +22,7 @@ public class MapData
         int bubbleCount = mapWidth * mapHeight;
 
         // 获取权重数组（位置为压力值，因此比压力最大值多 1）
-        float[] weights = new float[7];
+        float[] weights = new float[GameLogic.MaxBubbleValue + 1];
         float weightSum = 0;
         for(int i = 1; i <= GameLogic.MaxBubbleValue; ++i)
         {
