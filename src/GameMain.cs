@@ -70,7 +70,6 @@ public class GameMain : MonoBehaviour
     protected void RestartGame() 
     {
         // 生成一个随机的地图
-        var mapParams = this.mapParams;
         mapData = new MapData();
         mapData.GenerateMap(mapParams);
 
